@@ -822,7 +822,7 @@ namespace WindData
 
                     for (int i = 0; i <= 7; i++)
                     {
-                        string strUrl = "https://app.fcoo.dk/metoc/v2/data/timeseries?variables=";
+                        string strUrl = Environment.GetEnvironmentVariable("FCOO_URL") ?? "https://app.fcoo.dk/metoc/v2/data/timeseries?variables=";
                         switch (i)
                         {
                             case 0:
@@ -839,7 +839,7 @@ namespace WindData
                             case 1:
                                 if (WindDirectionCb.State == NSCellStateValue.On)
                                 {
-                                    strUrl = "https://api.met.no/weatherapi/locationforecast/2.0/compact";
+                                    strUrl = Environment.GetEnvironmentVariable("YR_URL") ?? "https://api.met.no/weatherapi/locationforecast/2.0/compact";
                                 }
                                 else
                                 {

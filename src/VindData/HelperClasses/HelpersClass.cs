@@ -14,7 +14,7 @@ namespace WindData.HelperClasses
 	public class HelpersClass
 	{
         static readonly string setupfile_name = "/VinddataSetup.json";
-        static readonly string doc_dir = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "Documents");
+        static readonly string doc_dir = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), "Documents");
         static readonly string app_name = Process.GetCurrentProcess().ProcessName;
 		static readonly string dirSetupFile = Path.Combine(doc_dir, app_name);
         public static bool bUpdateLocations = false;
@@ -77,7 +77,7 @@ namespace WindData.HelperClasses
         {
             try
             {
-                lstData.RemoveAt(0);
+                lstData = lstData.Skip(1).ToList();
                 using (StreamWriter wr = File.CreateText(dirSetupFile + setupfile_name))
                 {
                     JsonSerializer s = new JsonSerializer();

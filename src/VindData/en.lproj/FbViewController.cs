@@ -24,7 +24,7 @@ namespace WindData.en.lproj
             string strSendMail = "https://downloads.example/da_dk/windsurfing-download-winddata-applikation";
             try
             {  
-                Process.Start(strSendMail);
+                Process.Start(new ProcessStartInfo(strSendMail) { UseShellExecute = true });
             }
             catch {}
         }
@@ -35,7 +35,7 @@ namespace WindData.en.lproj
             string strSendMail = "mailto:feedback@mail.example?subject=Feedback";
             try
             {  
-                Process.Start(strSendMail);
+                Process.Start(new ProcessStartInfo(strSendMail) { UseShellExecute = true });
             }
             catch {}
         }
