@@ -64,7 +64,7 @@ namespace ForecastServer
 						timeseries = Enumerable.Range (0, 48).Select (h => new
 						{
 							time = Time (dtHour, h),
-							data = new { instant = new { details = new { wind_from_direction = Math.Round ((dblLat * 37 + dblLon * 11 + (dblHour + h) * 7.5) % 360, 1) } } }
+							data = new { instant = new { details = new { wind_from_direction = Math.Round ((decimal) ((dblLat * 37 + dblLon * 11 + (dblHour + h) * 7.5) % 360), 1) } } }
 						})
 					}
 				};
@@ -89,7 +89,7 @@ namespace ForecastServer
 					{
 						attributes = new { units = variable.strUnit },
 						time = hours.Select (h => Time (dtHour, h)),
-						data = hours.Select (h => Math.Round (variable.value (dblLat, dblLon, dblHour + h), variable.nDecimals))
+						data = hours.Select (h => Math.Round ((decimal) variable.value (dblLat, dblLon, dblHour + h), variable.nDecimals))
 					}
 				}
 			};
