@@ -214,7 +214,7 @@ namespace AppKit
 			{
 				button.State = button.State == NSCellStateValue.On ? NSCellStateValue.Off : NSCellStateValue.On;
 			}
-			else if (astrCommand[0] != "click")
+			else if (astrCommand[0] != "click" || !(obj is NSButton || obj is NSMenuItem))
 			{
 				Console.WriteLine ("cannot " + astrCommand[0] + " " + strId);
 				return;
