@@ -71,9 +71,13 @@ namespace ForecastServer
 				return 200;
 			}
 			string strName = request.QueryString["variables"] ?? string.Empty;
-			if (request.Url.AbsolutePath != "/metoc/v2/data/timeseries" || !dictVariables.ContainsKey (strName) || !bCoordinates)
+			if (request.Url.AbsolutePath != "/metoc/v2/data/timeseries")
 			{
-				return request.Url.AbsolutePath == "/metoc/v2/data/timeseries" ? 400 : 404;
+				return 404;
+			}
+			if (!dictVariables.ContainsKey (strName) || !bCoordinates)
+			{
+				return 400;
 			}
 			if (dblLat < 49.00 || dblLat > 66.20 || dblLon < -11.00 || dblLon > 26.41)
 			{

@@ -7,14 +7,14 @@ namespace WindData.Tests
 {
     public class SetupLocationTests
     {
-        static string MainPopUpWithin (App app, string strExpected)
+        static void AssertMainPopUpBecomes (App app, string strExpected)
         {
             string strLine = null;
             for (int i = 0; i < 50 && strLine != strExpected; i++)
             {
                 strLine = App.Line (app.Do ("show"), "LocationCb");
             }
-            return strLine;
+            Assert.Equal (strExpected, strLine);
         }
 
         [Fact]
@@ -32,7 +32,7 @@ namespace WindData.Tests
             Assert.Equal ("57.37", (string) locations[1]["Latitude"]);
             Assert.Equal ("8.5", (string) locations[1]["Limit"]);
             Assert.True ((bool) locations[1]["ApplyLimit"] && (bool) locations[1]["SkipHistoric"]);
-            Assert.Equal ("LocationCb: pop-up *\"\" | \"Klitmøller\" | \"Løkken\"", MainPopUpWithin (app, "LocationCb: pop-up *\"\" | \"Klitmøller\" | \"Løkken\""));
+            AssertMainPopUpBecomes (app, "LocationCb: pop-up *\"\" | \"Klitmøller\" | \"Løkken\"");
         }
 
         [Fact]
@@ -71,7 +71,7 @@ namespace WindData.Tests
             Assert.Equal ("DeleteBtn: button \"Slet\" (hidden)", App.Line (strShow, "DeleteBtn"));
             Assert.DoesNotContain ("Klitmøller", File.ReadAllText (app.SetupFile));
             app.Do ("click CancelBtn");
-            Assert.Equal ("LocationCb: pop-up *\"\" | \"Hvide Sande\"", MainPopUpWithin (app, "LocationCb: pop-up *\"\" | \"Hvide Sande\""));
+            AssertMainPopUpBecomes (app, "LocationCb: pop-up *\"\" | \"Hvide Sande\"");
         }
 
         [Fact]
