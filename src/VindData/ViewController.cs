@@ -32,6 +32,7 @@ namespace WindData
         private Dictionary<string, string> dictPrecipitation;
 
         private bool bReloadPressed;
+        private int nFetchCount;
 
         private System.Timers.Timer timer;
 
@@ -791,9 +792,10 @@ namespace WindData
         }
 
         [Action("LocationCb_SelectedIndexChanged:")]
-        void LocationCb_SelectedIndexChanged(Foundation.NSObject sender)
+        async void LocationCb_SelectedIndexChanged(Foundation.NSObject sender)
         {
             bool bFirstTimeThrough = true;
+            int nFetch = ++nFetchCount;
             Location l = lstLocations.Find(x => x.LocationName.Equals(LocationCb.SelectedItem.Title));
             if (l != null)
             {
@@ -826,15 +828,8 @@ namespace WindData
                         switch (i)
                         {
                             case 0:
-                                if (WindSpeedCb.State == NSCellStateValue.On)
-                                {
-                                    strUrl = strUrl + "WindSpeed";
-                                }
-                                else
-                                {
-                                    ShowProgress(i);
-                                    continue;
-                                }
+                                // Vindhastighedens tidspunkter er tabellens rækker, så den hentes altid
+                                strUrl = strUrl + "WindSpeed";
                                 break;
                             case 1:
                                 if (WindDirectionCb.State == NSCellStateValue.On)
@@ -930,7 +925,12 @@ namespace WindData
 
                         try
                         {
-                            HttpWebResponse httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                            HttpWebResponse httpResponse = (HttpWebResponse)await httpWebRequest.GetResponseAsync();
+                            // Er en nyere hentning startet, mens denne ventede, gælder kun dens data og fejl
+                            if (nFetch != nFetchCount)
+                            {
+                                return;
+                            }
                             using (StreamReader streamReader = new StreamReader(httpResponse.GetResponseStream()))
                             {
                                 string strResult = streamReader.ReadToEnd();
@@ -953,6 +953,10 @@ namespace WindData
                         }
                         catch (Exception ex)
                         {
+                            if (nFetch != nFetchCount)
+                            {
+                                return;
+                            }
                             SrvResponsLbl.TextColor = NSColor.SystemRed;
                             SrvResponsLbl.StringValue = "Server svar :   " + ex.Message;
                             clsHc.TranslateException(i, ex);

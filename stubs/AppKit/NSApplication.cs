@@ -1,10 +1,13 @@
 // Stand-in for macOS running a Xamarin.Mac program: loads Main.storyboard, creates its classes by their
-// [Register] names, joins outlets, actions and segues, and lets a person use the windows by typed commands.
+// [Register] names, joins outlets, actions and segues, and lets a person use the windows by typed commands
+// (what a command awaits runs on the main thread before the next command is read).
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Xml.Linq;
 using Foundation;
 
@@ -17,6 +20,7 @@ namespace AppKit
 		static XElement xStoryboard;
 		static readonly List<NSWindow> lstWindows = new List<NSWindow> ();
 		static readonly NSWindow menu = new NSWindow ();
+		static readonly MainLoop mainLoop = new MainLoop ();
 
 		public static NSApplication SharedApplication { get; } = new NSApplication ();
 
@@ -29,6 +33,7 @@ namespace AppKit
 		public static void Main (string[] args)
 		{
 			xStoryboard = XDocument.Load (Path.Combine (AppContext.BaseDirectory, "Main.storyboard")).Root;
+			SynchronizationContext.SetSynchronizationContext (mainLoop);
 			lock (MainThreadLock)
 			{
 				Load (xStoryboard.Descendants ("application").First ().Parent, menu);
@@ -49,6 +54,7 @@ namespace AppKit
 						Console.WriteLine ("exception: " + ex.InnerException);
 					}
 				}
+				mainLoop.RunUntilIdle ();
 			}
 			lock (MainThreadLock)
 			{
@@ -273,6 +279,46 @@ namespace AppKit
 							Console.WriteLine ("  row " + row + ": " + strCells + (colour == null ? string.Empty : " [" + colour.Name + "]"));
 						}
 						break;
+				}
+			}
+		}
+	}
+
+	sealed class MainLoop : SynchronizationContext
+	{
+		readonly BlockingCollection<(SendOrPostCallback, object)> queue = new BlockingCollection<(SendOrPostCallback, object)> ();
+		int nOperations;
+
+		public override void Post (SendOrPostCallback d, object state)
+		{
+			queue.Add ((d, state));
+		}
+
+		public override void OperationStarted ()
+		{
+			nOperations++;
+		}
+
+		public override void OperationCompleted ()
+		{
+			nOperations--;
+		}
+
+		public void RunUntilIdle ()
+		{
+			while (nOperations > 0 || queue.Count > 0)
+			{
+				(SendOrPostCallback d, object state) = queue.Take ();
+				lock (NSObject.MainThreadLock)
+				{
+					try
+					{
+						d (state);
+					}
+					catch (Exception ex)
+					{
+						Console.WriteLine ("exception: " + ex);
+					}
 				}
 			}
 		}
