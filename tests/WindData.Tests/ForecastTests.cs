@@ -52,8 +52,9 @@ namespace WindData.Tests
 
             strShow = app.Do ("click WindSpeedCb", "click WaveHeightCb", "click ReloadBtn", "show");
             Assert.Contains ("columns: Dato - Tid | Vindhastighed  (m/s) | Bølgehøjde  (m)\n", strShow);
-            Assert.NotEmpty (App.Rows (strShow));
-            Assert.All (App.Rows (strShow), x => Assert.True (x[1] == string.Empty && x[2] != string.Empty));
+            string[][] aastrRows = App.Rows (strShow);
+            Assert.NotEmpty (aastrRows);
+            Assert.All (aastrRows, x => Assert.True (x[1] == string.Empty && x[2] != string.Empty));
         }
 
         [Fact]
