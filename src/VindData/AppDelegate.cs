@@ -44,9 +44,9 @@ namespace WindData
             if (!strLongitude.Equals (string.Empty) && !strLatitude.Equals (string.Empty))
             {
                 string strZoomLevel = "z10";
-                string strTerrayType = "&t=k";
+                string strMapType = "&t=k";
                 string strLocationPrefix = "&q=loc:";
-                string strLocationUrl = "http://maps.google.com/maps?" + strZoomLevel + strTerrayType + strLocationPrefix + strLatitude.Replace (',', '.') + "," + strLongitude.Replace (',', '.');
+                string strLocationUrl = "http://maps.google.com/maps?" + strZoomLevel + strMapType + strLocationPrefix + strLatitude.Replace (',', '.') + "," + strLongitude.Replace (',', '.');
                 NSWorkspace.SharedWorkspace.OpenUrl (new NSUrl (strLocationUrl));
             }
         }

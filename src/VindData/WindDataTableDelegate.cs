@@ -40,7 +40,7 @@ namespace WindData
 				view.Editable = false;
 			}
 
-			string lcase;
+			string strDateTime;
 			double dvalue;
 
 			// Setup view based on the column selected
@@ -49,12 +49,12 @@ namespace WindData
 			{
 				if (title.Contains ("Dato - Tid"))
 				{
-					lcase = DataSource.lstWindData[(int)row].Datetime;
-					lcase = lcase.Replace ('-', '/');
-                    lcase = lcase.Remove(5, 5);
-                    lcase = lcase.Insert(5, " ");
-                    lcase = lcase.Remove(lcase.Length - 6, 6);
-                    view.StringValue = lcase;
+					strDateTime = DataSource.lstWindData[(int)row].Datetime;
+					strDateTime = strDateTime.Replace ('-', '/');
+                    strDateTime = strDateTime.Remove(5, 5);
+                    strDateTime = strDateTime.Insert(5, " ");
+                    strDateTime = strDateTime.Remove(strDateTime.Length - 6, 6);
+                    view.StringValue = strDateTime;
 				}
                 else if (title.Contains ("Vindhastighed"))
                 {

@@ -120,14 +120,14 @@ namespace WindData.HelperClasses
         
         public void TranslateException(int i, Exception ex)
         {
-            string TrueOrg;
+            string strOrg;
             if (i == 1)
             {
-                TrueOrg = "MET Norge (YR)";
+                strOrg = "MET Norge (YR)";
             }
             else
             {
-                TrueOrg = "FCOO Danmark";
+                strOrg = "FCOO Danmark";
             }
             
             if(ex.Message.Contains("404"))
@@ -136,7 +136,7 @@ namespace WindData.HelperClasses
                 {
                     AlertStyle = NSAlertStyle.Critical,
                     InformativeText = "Der kan ikke udtrækkes målinger for de specificerede koordinater!\n\nData dækker kun området omkring Danmark.\n\nTilladte koordinater:\n   Længdegrad :\t-11.00  -->  26.41\n   Breddegrad :\t 49.00  -->  66.20\n\nTjek venligst de anvendte koordinater...",
-                    MessageText = "Fejl : " + TrueOrg
+                    MessageText = "Fejl : " + strOrg
                 };
                 WarningAlert.RunModal();
                 return;
@@ -190,7 +190,7 @@ namespace WindData.HelperClasses
                     InformativeText = " Et par gange i timen kan der ikke hentes data fra FCOO's database. Det skyldes, at de opdaterer deres prognose data.\n" +
                                       "I de sene aftentimer kan der opstå længere stop perioder.\n" +
                                       "\nPrøv venligst igen om et par minutter...",
-                    MessageText = "Fejl : " + TrueOrg
+                    MessageText = "Fejl : " + strOrg
                 };
                 WarningAlert.RunModal();
                 return;
@@ -200,7 +200,7 @@ namespace WindData.HelperClasses
             {
                 AlertStyle = NSAlertStyle.Critical,
                 InformativeText = ex.Message,
-                MessageText = "Fejl : " + TrueOrg
+                MessageText = "Fejl : " + strOrg
             };
             ExceptionAlert.RunModal();
         }

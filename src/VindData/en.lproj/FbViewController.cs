@@ -21,10 +21,10 @@ namespace WindData.en.lproj
         [Action("OpenDownloadWebsite:")]
         void OpenDownloadWebsite(NSObject sender)
         {
-            string strSendMail = "https://downloads.example/da_dk/windsurfing-download-winddata-applikation";
+            string strDownloadUrl = "https://downloads.example/da_dk/windsurfing-download-winddata-applikation";
             try
             {  
-                Process.Start(new ProcessStartInfo(strSendMail) { UseShellExecute = true });
+                Process.Start(new ProcessStartInfo(strDownloadUrl) { UseShellExecute = true });
             }
             catch {}
         }
