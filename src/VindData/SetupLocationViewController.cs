@@ -51,8 +51,8 @@ namespace WindData
             LocationNameTb.StringValue = string.Empty;
             LonTb.StringValue = string.Empty;
             LatTb.StringValue = string.Empty;
-            SkipHistoricCb.State = 0;
-            WindLimitCb.State = 0;
+            SkipHistoricCb.State = NSCellStateValue.Off;
+            WindLimitCb.State = NSCellStateValue.Off;
             WindLimitTb.StringValue = string.Empty;
             DeleteBtn.Hidden = true;
             LocationNameTb.BecomeFirstResponder();
@@ -66,9 +66,7 @@ namespace WindData
 
             if (loc != null)
             {
-                bool banychanges = AnyChanges();
-
-                if (banychanges)
+                if (AnyChanges())
                 {
                     NSAlert alert = new NSAlert()
                     {
@@ -82,9 +80,7 @@ namespace WindData
 
                     if (result == 1000)
                     {
-                        bool bvalidate = ValidateAllData();
-
-                        if (bvalidate)
+                        if (ValidateAllData())
                         {
                             UpdateLocationList();
                             bchanges = true;
@@ -120,8 +116,6 @@ namespace WindData
 
         private bool AnyChanges()
         {
-            bool bchanges = false;
-
             Location loc = lstLocations.Find(x => x.LocationName.Equals(LocationCb.SelectedItem.Title));
 
             if (!loc.LocationName.Equals(LocationNameTb.StringValue) && !loc.LocationName.Equals(clsHc.NewLocation))
@@ -149,7 +143,7 @@ namespace WindData
                 return true;
             }
 
-            return bchanges;
+            return false;
         }
 
         private bool ValidateAllData()
@@ -385,9 +379,7 @@ namespace WindData
         {
             try
             {
-                bool bremember = UpdateChanges();
-
-                if (bremember)
+                if (UpdateChanges())
                 {
                     DismissViewController(this);
                 }

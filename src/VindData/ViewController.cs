@@ -43,29 +43,27 @@ namespace WindData
             appDelegate = (AppDelegate)NSApplication.SharedApplication.Delegate;
             clsHc = new HelpersClass();
             lstLocations = new List<Location>();
-            var x = new List<string>();
-            x.Add("-9999");
-            x.Add("-9999");
-            x.Add("-9999");
-            x.Add("-9999");
+            lstNoValue = new List<string>();
+            lstNoValue.Add("-9999");
+            lstNoValue.Add("-9999");
+            lstNoValue.Add("-9999");
+            lstNoValue.Add("-9999");
 
-            x.Add("-9999");
-            x.Add("-9999");
-            x.Add("-9999");
-            x.Add("-9999");
-            lstNoValue = x;
+            lstNoValue.Add("-9999");
+            lstNoValue.Add("-9999");
+            lstNoValue.Add("-9999");
+            lstNoValue.Add("-9999");
 
-            var y = new List<string>();
-            y.Add("");
-            y.Add("");
-            y.Add("");
-            y.Add("");
+            lstUnit = new List<string>();
+            lstUnit.Add("");
+            lstUnit.Add("");
+            lstUnit.Add("");
+            lstUnit.Add("");
 
-            y.Add("");
-            y.Add("");
-            y.Add("");
-            y.Add("");
-            lstUnit = y;
+            lstUnit.Add("");
+            lstUnit.Add("");
+            lstUnit.Add("");
+            lstUnit.Add("");
 
             lstData = new List<string>();
             lstDateTime = new List<string>();

@@ -63,7 +63,7 @@ namespace WindData.DataClasses
 
 		public override nint GetRowCount(NSTableView tableView)
 		{
-			return (nint)lstWindData.Count;
+			return lstWindData.Count;
 		}
 	}
 }
